@@ -1,0 +1,23 @@
+using QualaRex.Services;
+using Xamarin.Forms;
+
+namespace QualaRex.Functions {
+    public static class GlobalVariables {
+
+        /// <summary>
+        /// This URN is exempt from the branch distance check.
+        /// </summary>
+        public static string demoEmployeeURN = "38E6127";
+        public static int defaultCurrentCheckInOrCheckOut = 0;
+        /// <summary>
+        /// "CI" marks a check-in and "CO" a check-out; each is sent as the AttendanceType.
+        /// </summary>
+        public static string defaultAttendanceCheckInType = "CI";
+        public static string defaultAttendanceCheckOutType = "CO";
+        public static string defaultValidationType = "P";
+        public static int currentCheckInOrCheckOut = defaultCurrentCheckInOrCheckOut; 
+        public static string currentAttendanceType = defaultAttendanceCheckInType;
+        public static string currentValidationType = defaultValidationType;
+
+    }
+}
