@@ -1,3 +1,4 @@
+using QualaRex.Functions;
 using QualaRex.Services;
 using QualaRex.Views;
 using Xamarin.Essentials;
@@ -9,6 +10,8 @@ namespace QualaRex
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class App : Application
     {
+        public static string ApiUrl;
+
         public App()
         {
             InitializeComponent();
@@ -16,6 +19,8 @@ namespace QualaRex
             // The data store is registered before AppShell is built so that pages created with the
             // shell can resolve it.
             DependencyService.Register<MockDataStore>();
+            DependencyService.Register<AlertService>();
+            DependencyService.Register<SettingsService>();
             MainPage = new AppShell();
         }
 

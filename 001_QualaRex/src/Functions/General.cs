@@ -307,7 +307,7 @@ namespace QualaRex.Functions
             catch (FeatureNotEnabledException)
                 {
                 locationDetails.location = errorLocation;
-                locationDetails.Result = URNValidationResult.DeviceLocationNotSupported;
+                locationDetails.Result = URNValidationResult.DeviceLocationNotEnabled;
                 return locationDetails;
                 }
             catch (PermissionException)
@@ -356,7 +356,7 @@ namespace QualaRex.Functions
 
                 if (HasInternetConnection ())
                     {
-                    String URI = "https://attendance.example/api/v1.0/qualaRex/employeeAttendanceValidationDetails/" + URN;
+                    String URI = GlobalVariables.attendanceServiceUrl + "employeeAttendanceValidationDetails/" + URN;
                     var httpClient = new HttpClient();
                     httpClient.DefaultRequestHeaders.Add("APIKey", "YOUR_API_KEY");
                     httpClient.Timeout = TimeSpan.FromSeconds(10);
@@ -443,7 +443,7 @@ namespace QualaRex.Functions
             {
             if (HasInternetConnection ())
                 {
-                var URI = "https://attendance.example/api/v1.0/qualaRex/RegisterAttendance";
+                var URI = GlobalVariables.attendanceServiceUrl + "RegisterAttendance";
                 var httpClient = new HttpClient();
                 httpClient.DefaultRequestHeaders.Add("APIKey", "YOUR_API_KEY");
                 httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
@@ -502,12 +502,18 @@ namespace QualaRex.Functions
 
             public static byte[] ResizeImage(byte[] imageData)
                 {
+#if __IOS__
                 if (Device.RuntimePlatform == "iOS")
                     {
                     return ResizeImageIOS(imageData);
                     }
                 else return ResizeImageAndroid(imageData);
+#else
+                return ResizeImageAndroid(imageData);
+#endif
                 }
+
+#if __IOS__
 
             /// <summary>
             /// Scales both sides to 12%, for example 3000x4000 becomes 360x480. The output is
@@ -555,6 +561,7 @@ namespace QualaRex.Functions
 
                 return image;
                 }
+#endif
 
             /// <summary>
             /// Scales both sides to 10%, for example 3000x4000 becomes 300x400, and then writes a

@@ -18,6 +18,16 @@ namespace QualaRex.Functions {
         public static int currentCheckInOrCheckOut = defaultCurrentCheckInOrCheckOut; 
         public static string currentAttendanceType = defaultAttendanceCheckInType;
         public static string currentValidationType = defaultValidationType;
+        /// <summary>
+        /// Base address of the attendance service; both service calls are built from it.
+        /// </summary>
+        public static string attendanceServiceUrl = "https://attendance.example/api/v1.0/qualaRex/";
+
+        public enum CheckInOrOut
+        {
+            CheckIn = 0,
+            CheckOut = 1
+        }
 
     }
 }

@@ -11,22 +11,9 @@ namespace QualaRex.Services
     /// In-memory store whose items are lost when the process ends. The list is not synchronized, so
     /// concurrent calls can corrupt it.
     /// </summary>
-    public class MockDataStore : IDataStore<Item>
+    public partial class MockDataStore : IDataStore<Item>
     {
         readonly List<Item> items;
-
-        public MockDataStore()
-        {
-            items = new List<Item>()
-            {
-                new Item { Id = Guid.NewGuid().ToString(), Text = "First item", Description="This is an item description." },
-                new Item { Id = Guid.NewGuid().ToString(), Text = "Second item", Description="This is an item description." },
-                new Item { Id = Guid.NewGuid().ToString(), Text = "Third item", Description="This is an item description." },
-                new Item { Id = Guid.NewGuid().ToString(), Text = "Fourth item", Description="This is an item description." },
-                new Item { Id = Guid.NewGuid().ToString(), Text = "Fifth item", Description="This is an item description." },
-                new Item { Id = Guid.NewGuid().ToString(), Text = "Sixth item", Description="This is an item description." }
-            };
-        }
 
         /// <summary>
         /// Duplicate Ids are accepted; later lookups then find only the first match.

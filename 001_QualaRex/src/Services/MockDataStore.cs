@@ -10,14 +10,21 @@ using QualaRex.Models;
 
 namespace QualaRex.Services
 {
-    public class MockDataStore : IDataStore<Item>
+    public partial class MockDataStore : IDataStore<Item>
     {
-        readonly List<Item> items = new List<Item>();
-
         internal static ApiProfile CurrentApiProfile;
         private static IdentityModel User;
         public MockDataStore()
         {
+            items = new List<Item>()
+            {
+                new Item { Id = Guid.NewGuid().ToString(), Text = "First item", Description="This is an item description." },
+                new Item { Id = Guid.NewGuid().ToString(), Text = "Second item", Description="This is an item description." },
+                new Item { Id = Guid.NewGuid().ToString(), Text = "Third item", Description="This is an item description." },
+                new Item { Id = Guid.NewGuid().ToString(), Text = "Fourth item", Description="This is an item description." },
+                new Item { Id = Guid.NewGuid().ToString(), Text = "Fifth item", Description="This is an item description." },
+                new Item { Id = Guid.NewGuid().ToString(), Text = "Sixth item", Description="This is an item description." }
+            };
             // The address and stored tokens are read only while App.ApiUrl is still unset, so
             // later instances keep the first address chosen.
             if (App.ApiUrl is null)
@@ -56,7 +63,7 @@ namespace QualaRex.Services
         /// <summary>
         /// forceRefresh is ignored, so every call goes to the service.
         /// </summary>
-        async Task<List<Item>> IDataStore<Item>.GetItemsAsync(bool forceRefresh)
+        async Task<IEnumerable<Item>> IDataStore<Item>.GetItemsAsync(bool forceRefresh)
         {
             return await GetItemsAsync(CurrentApiProfile);
         }
@@ -70,17 +77,6 @@ namespace QualaRex.Services
             // This searches only the in-memory list, not the service, and returns null when no id
             // matches.
             return await Task.FromResult(items.FirstOrDefault(s => s.Id == id));
-        }
-
-        private async Task<bool> UpdateItemAsync(Item item)
-        {
-            // When no item matches, _item is null, Remove changes nothing and the item is simply
-            // added. The result is always true.
-            var _item = items.Where((Item arg) => arg.Id == item.Id).FirstOrDefault();
-            items.Remove(_item);
-            items.Add(item);
-
-            return await Task.FromResult(true);
         }
 
         async Task<bool> IDataStore<Item>.UpdateItemAsync(Item item)

@@ -4,7 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Essentials;
 
 using QualaRex.ViewModels;
-using QualaRex.Functions.General;
+using static QualaRex.Functions.General;
 using QualaRex.Resx;
 
 namespace QualaRex.Views

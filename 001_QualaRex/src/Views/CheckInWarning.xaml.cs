@@ -1,4 +1,4 @@
-using QualaRex.Functions.General;
+using static QualaRex.Functions.General;
 using QualaRex.Models;
 using QualaRex.Resx;
 using GoogleVisionBarCodeScanner;

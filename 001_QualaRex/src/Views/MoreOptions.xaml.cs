@@ -5,7 +5,6 @@ using QualaRex.Functions;
 using QualaRex.Resx;
 using Xamarin.Essentials;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using QualaRex.Models;
 
 namespace QualaRex.Views
