@@ -22,7 +22,7 @@ namespace QualaRex.Host
     {
         static readonly PropertyInfo IsPlatformEnabled = typeof(VisualElement).GetProperty(nameof(VisualElement.IsPlatformEnabled));
 
-        public readonly UiLoop Loop = new();
+        public readonly UiLoop Loop;
         // What the phone opened outside the app since the screen was last read (browser, settings).
         public readonly List<string> Opened = new();
         public AlertArguments Alert { get; private set; }
@@ -34,6 +34,7 @@ namespace QualaRex.Host
                 GlobalVariables.attendanceServiceUrl = serviceUrl;
             // The phone's language and region.
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("en-US");
+            Loop = new UiLoop();
             HostPlatform.Init(Loop);
             DeviceState.Opened += what => Opened.Add(what);
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => Alert = args);
