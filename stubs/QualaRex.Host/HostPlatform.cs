@@ -3,7 +3,6 @@
 // and the system resources. No renderer: nothing is drawn.
 using System;
 using System.IO;
-using System.Net.Http;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -63,8 +62,7 @@ namespace QualaRex.Host
 
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(Size.Zero);
 
-        public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) =>
-            await new HttpClient().GetStreamAsync(uri, cancellationToken);
+        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
 
         public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
 

@@ -23,8 +23,7 @@ namespace QualaRex.Functions {
         /// </summary>
         public static string attendanceServiceUrl = "https://attendance.example/api/v1.0/qualaRex/";
 
-        public enum CheckInOrOut
-        {
+        public enum CheckInOrOut {
             CheckIn = 0,
             CheckOut = 1
         }
