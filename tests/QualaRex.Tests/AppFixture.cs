@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using AttendanceServer;
-using GoogleVisionBarCodeScanner;
 using Microsoft.AspNetCore.Builder;
 using QualaRex.Functions;
 using QualaRex.Host;

@@ -7,7 +7,6 @@ using QualaRex.Models;
 using QualaRex.Resx;
 using QualaRex.Services;
 using QualaRex.ViewModels;
-using QualaRex.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
