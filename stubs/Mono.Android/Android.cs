@@ -1,11 +1,12 @@
 // Stand-in for the parts of the Android API (Mono.Android) that QualaRex calls: bitmaps are decoded,
 // scaled and written as JPEG by SkiaSharp; resource ids need no update off Android.
+using System;
 using System.IO;
 using SkiaSharp;
 
 namespace Android.Graphics
 {
-    public class Bitmap
+    public class Bitmap : IDisposable
     {
         public enum CompressFormat { Jpeg }
 
@@ -21,6 +22,8 @@ namespace Android.Graphics
 
         public bool Compress(CompressFormat format, int quality, Stream stream) =>
             bitmap.Encode(stream, SKEncodedImageFormat.Jpeg, quality);
+
+        public void Dispose() => bitmap.Dispose();
     }
 
     public static class BitmapFactory

@@ -61,6 +61,9 @@ namespace QualaRex.Tests
             Assert.Equal(URNValidationResult.NoInternetConnection, (await General.RegisterAttendance(new EmployeeAttendanceValidationDetails())).Result);
 
             DeviceState.Network = NetworkAccess.Internet;
+            GlobalVariables.attendanceServiceUrl = app.ServiceUrl + "unknown/";
+            Assert.Equal(URNValidationResult.NoWebResponse, (await General.RegisterAttendance(new EmployeeAttendanceValidationDetails())).Result);
+
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             GlobalVariables.attendanceServiceUrl = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/api/v1.0/qualaRex/";

@@ -102,8 +102,9 @@ namespace QualaRex.Functions
                     return Task.FromResult(true);
                 case AnimationType.FadeOutUp:
                     view.FadeTo(0, 250, null);
-                    view.TranslateTo(0, -50, 250, Easing.CubicIn);
-                    view.TranslationY = 0;
+                    // The offset is reset once the translation has ended, so the hidden view sits
+                    // back at its resting place for the next show.
+                    view.TranslateTo(0, -50, 250, Easing.CubicIn).ContinueWith(t => view.TranslationY = 0, TaskScheduler.FromCurrentSynchronizationContext());
                     return Task.FromResult(true);
                 case AnimationType.FadeInDown:
                     view.TranslationY = -50;
@@ -112,18 +113,20 @@ namespace QualaRex.Functions
                     return Task.FromResult(true);
                 case AnimationType.FadeOutDown:
                     view.FadeTo(0, 250, null);
-                    view.TranslateTo(0, 50, 250, Easing.CubicIn);
-                    view.TranslationY = 0;
+                    view.TranslateTo(0, 50, 250, Easing.CubicIn).ContinueWith(t => view.TranslationY = 0, TaskScheduler.FromCurrentSynchronizationContext());
                     return Task.FromResult(true);
                 case AnimationType.Spin:
-                    // RotateTo is not awaited here, so this loop does not yield while
-                    // animationRepeatCondition is true.
-                    while (animationRepeatCondition)
+                    // The loop is posted to the UI thread and awaits each turn, so it yields and
+                    // clearing animationRepeatCondition ends it.
+                    Device.BeginInvokeOnMainThread(async () =>
                         {
-                        if (view.Rotation >= 360)
-                            view.Rotation = 0;
-                        view.RotateTo(360, 1000, Easing.SinInOut);
-                        }
+                        while (animationRepeatCondition)
+                            {
+                            if (view.Rotation >= 360)
+                                view.Rotation = 0;
+                            await view.RotateTo(360, 1000, Easing.SinInOut);
+                            }
+                        });
 
                     return Task.FromResult(true);
                 default:
@@ -357,7 +360,7 @@ namespace QualaRex.Functions
                 if (HasInternetConnection ())
                     {
                     String URI = GlobalVariables.attendanceServiceUrl + "employeeAttendanceValidationDetails/" + URN;
-                    var httpClient = new HttpClient();
+                    using var httpClient = new HttpClient();
                     httpClient.DefaultRequestHeaders.Add("APIKey", "YOUR_API_KEY");
                     httpClient.Timeout = TimeSpan.FromSeconds(10);
                     HttpResponseMessage httpResponse = new HttpResponseMessage();
@@ -436,15 +439,14 @@ namespace QualaRex.Functions
             }
 
         /// <summary>
-        /// Only network failures are turned into a Result; the status code of the POST is not
-        /// inspected.
+        /// Network failures and an error status of the POST are turned into NoWebResponse.
         /// </summary>
         public static async Task<EmployeeAttendanceValidationDetails> RegisterAttendance(EmployeeAttendanceValidationDetails employeeAttendanceValidationDetails)
             {
             if (HasInternetConnection ())
                 {
                 var URI = GlobalVariables.attendanceServiceUrl + "RegisterAttendance";
-                var httpClient = new HttpClient();
+                using var httpClient = new HttpClient();
                 httpClient.DefaultRequestHeaders.Add("APIKey", "YOUR_API_KEY");
                 httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
                 httpClient.Timeout = TimeSpan.FromSeconds(10);
@@ -455,7 +457,8 @@ namespace QualaRex.Functions
                 httpResponse.StatusCode = HttpStatusCode.NoContent;
                 try
                     {
-                    await httpClient.PostAsync(URI, content);
+                    httpResponse = await httpClient.PostAsync(URI, content);
+                    httpResponse.EnsureSuccessStatusCode();
                     }
                 catch
                     {
@@ -570,12 +573,12 @@ namespace QualaRex.Functions
             public static byte[] ResizeImageAndroid(byte[] imageData)
                 {
                 // Load the bitmap
-                Android.Graphics.Bitmap originalImage = Android.Graphics.BitmapFactory.DecodeByteArray(imageData, 0, imageData.Length);
+                using Android.Graphics.Bitmap originalImage = Android.Graphics.BitmapFactory.DecodeByteArray(imageData, 0, imageData.Length);
                 int Width = originalImage.Width;
                 int Height = originalImage.Height;
                 double MaxDimension = (double)Width * (double)0.1;
                 double MaxDimension2 = (double)Height * (double)0.1;
-                Android.Graphics.Bitmap resizedImage = Android.Graphics.Bitmap.CreateScaledBitmap(originalImage, (int)MaxDimension, (int)MaxDimension2, false);
+                using Android.Graphics.Bitmap resizedImage = Android.Graphics.Bitmap.CreateScaledBitmap(originalImage, (int)MaxDimension, (int)MaxDimension2, false);
                 using (MemoryStream ms = new MemoryStream())
                     {
                     resizedImage.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 100, ms);

@@ -19,5 +19,7 @@ namespace QualaRex.Services
     public class IdentityModel
     {
         public string id_token { get; set; }
+        public string access_token { get; set; }
+        public string loggedInAs { get; set; }
     }
 }

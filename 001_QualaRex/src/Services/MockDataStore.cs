@@ -13,7 +13,7 @@ namespace QualaRex.Services
     public partial class MockDataStore : IDataStore<Item>
     {
         internal static ApiProfile CurrentApiProfile;
-        private static IdentityModel User;
+        private static IdentityModel User = new IdentityModel();
         public MockDataStore()
         {
             items = new List<Item>()
@@ -35,9 +35,9 @@ namespace QualaRex.Services
                 if (!string.IsNullOrEmpty(Preferences.Get("id_token", null)))
                     User.id_token = Preferences.Get("id_token", null);
                 if (!string.IsNullOrEmpty(Preferences.Get("access_token", null)))
-                    User.id_token = Preferences.Get("access_token", null);
+                    User.access_token = Preferences.Get("access_token", null);
                 if (!string.IsNullOrEmpty(Preferences.Get("loggedInAs", null)))
-                    User.id_token = Preferences.Get("loggedInAs", null);
+                    User.loggedInAs = Preferences.Get("loggedInAs", null);
             }
         }
 
@@ -51,12 +51,13 @@ namespace QualaRex.Services
                 Host = App.ApiUrl,
                 Path = "/api/getrecords"
             };
-            // The access token is sent both in the Authorization header and in the query string.
-            ApiBuilder.Query = $"access_token={CurrentApiProfile.Access_token}";
             // GetFromJsonAsync throws on a non-success status or a body that is not a JSON list,
             // and nothing here catches it.
             var result = client.GetFromJsonAsync<List<Item>>(ApiBuilder.ToString());
             List<Item> serverList = await result;
+            // Each item from the service replaces the local one with its Id, so GetItemAsync finds it.
+            foreach (var item in serverList)
+                await UpdateItemAsync(item);
             return serverList;
         }
 
@@ -74,8 +75,8 @@ namespace QualaRex.Services
         private async Task<Item> GetItemAsync(ApiProfile api, string id)
         {
 
-            // This searches only the in-memory list, not the service, and returns null when no id
-            // matches.
+            // This searches only the in-memory list, which GetItemsAsync fills from the service, and
+            // returns null when no id matches.
             return await Task.FromResult(items.FirstOrDefault(s => s.Id == id));
         }
 

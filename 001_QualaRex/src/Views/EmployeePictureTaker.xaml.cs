@@ -50,7 +50,7 @@ namespace QualaRex.Views
             if (result != null)
             {
                 //Open a read stream for the picture
-                var streamReader = result.OpenReadAsync().Result;
+                using var streamReader = await result.OpenReadAsync();
                 //Convert stream to bytes
                 var resizedImageBytes = General.ResizeImage(streamReader);
                 //Save the picture in a temporal variable

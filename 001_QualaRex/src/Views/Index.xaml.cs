@@ -115,7 +115,7 @@ namespace QualaRex.Views
         }
         private async void hideCheckInForm()
         {
-            await General.Animate(formCheckInType, AnimationType.FadeInDown);
+            await General.Animate(formCheckInType, AnimationType.FadeOutDown);
             // The form is hidden only after its fade animation has completed.
             formCheckInType.IsVisible = false;
             await General.Animate(labelRegisterAttendanceCheckInIcon, AnimationType.FadeInDown);
