@@ -131,7 +131,7 @@ namespace Xamarin.Essentials
 
         internal FileResult(string path) => this.path = path;
 
-        // Completes at once, without the UI thread, since callers may block on it.
+        // Opens the picture file; the task is already complete.
         public Task<Stream> OpenReadAsync() => Task.FromResult<Stream>(File.OpenRead(path));
     }
 
