@@ -420,13 +420,13 @@ namespace QualaRex.Functions
                      {
                             double branchLatitude = employeeAttendanceValidationDetails.BranchLatitude;
                             double branchLongitude = employeeAttendanceValidationDetails.BranchLongitude;
-                            Xamarin.Essentials.Location loc1 = new Xamarin.Essentials.Location (branchLatitude, branchLongitude);
-                            Xamarin.Essentials.Location loc2 = new Xamarin.Essentials.Location(currentLocation.location.Latitude, currentLocation.location.Longitude);
-                            double the_distance = Xamarin.Essentials.Location.CalculateDistance(loc1, loc2, DistanceUnits.Kilometers);
+                            Xamarin.Essentials.Location branchLocation = new Xamarin.Essentials.Location (branchLatitude, branchLongitude);
+                            Xamarin.Essentials.Location deviceLocation = new Xamarin.Essentials.Location(currentLocation.location.Latitude, currentLocation.location.Longitude);
+                            double distanceInKilometers = Xamarin.Essentials.Location.CalculateDistance(branchLocation, deviceLocation, DistanceUnits.Kilometers);
                             // The demo URN skips the distance check, so it can be recorded from
                             // any place.
                             if (   GlobalVariables.demoEmployeeURN != URN
-                                && the_distance > attendanceLocationAccuracySettingInKilometers)
+                                && distanceInKilometers > attendanceLocationAccuracySettingInKilometers)
                                 {
                                 employeeAttendanceValidationDetails.Success = false;
                                 employeeAttendanceValidationDetails.Result = URNValidationResult.EmployeeNotInBranch;
@@ -528,16 +528,16 @@ namespace QualaRex.Functions
                 UIKit.UIImageOrientation orientation = UIKit.UIImageOrientation.Right;
 
                 //create a 12% version of the image
-                nfloat Width = originalImage.Size.Width;
-                nfloat Height = originalImage.Size.Height;
-                double MaxDimension = (double)Width * (double)0.12;
-                double MaxDimension2 = (double)Height * (double)0.12;
+                nfloat width = originalImage.Size.Width;
+                nfloat height = originalImage.Size.Height;
+                double resizedWidth = (double)width * (double)0.12;
+                double resizedHeight = (double)height * (double)0.12;
                 using (var context = new CoreGraphics.CGBitmapContext(IntPtr.Zero,
-                    (int)MaxDimension, (int)MaxDimension2, 8, 4 * (int)MaxDimension,
+                    (int)resizedWidth, (int)resizedHeight, 8, 4 * (int)resizedWidth,
                     CoreGraphics.CGColorSpace.CreateDeviceRGB(),
                     CoreGraphics.CGImageAlphaInfo.PremultipliedFirst))
                     {
-                    context.DrawImage(new CoreGraphics.CGRect(0, 0, MaxDimension, MaxDimension2), originalImage.CGImage);
+                    context.DrawImage(new CoreGraphics.CGRect(0, 0, resizedWidth, resizedHeight), originalImage.CGImage);
                     UIKit.UIImage resizedImage = UIKit.UIImage.FromImage(context.ToImage(), 0, orientation);
 
                     return resizedImage.AsJPEG().ToArray();
@@ -574,11 +574,11 @@ namespace QualaRex.Functions
                 {
                 // Load the bitmap
                 using Android.Graphics.Bitmap originalImage = Android.Graphics.BitmapFactory.DecodeByteArray(imageData, 0, imageData.Length);
-                int Width = originalImage.Width;
-                int Height = originalImage.Height;
-                double MaxDimension = (double)Width * (double)0.1;
-                double MaxDimension2 = (double)Height * (double)0.1;
-                using Android.Graphics.Bitmap resizedImage = Android.Graphics.Bitmap.CreateScaledBitmap(originalImage, (int)MaxDimension, (int)MaxDimension2, false);
+                int width = originalImage.Width;
+                int height = originalImage.Height;
+                double resizedWidth = (double)width * (double)0.1;
+                double resizedHeight = (double)height * (double)0.1;
+                using Android.Graphics.Bitmap resizedImage = Android.Graphics.Bitmap.CreateScaledBitmap(originalImage, (int)resizedWidth, (int)resizedHeight, false);
                 using (MemoryStream ms = new MemoryStream())
                     {
                     resizedImage.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 100, ms);
