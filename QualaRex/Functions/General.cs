@@ -41,28 +41,28 @@ namespace QualaRex.Functions
                     view.TranslationY = 50;
                     await view.FadeTo(1, 250, null);
                     await view.TranslateTo(0, 0, 250, Easing.CubicOut);
-                    return await Task.FromResult(true);
+                    return true;
                 case AnimationType.FadeOutUp:
                     await view.FadeTo(0, 250, null);
                     await view.TranslateTo(0, -50, 250, Easing.CubicIn);
                     // Reset the offset after the fade so the hidden view sits back at its resting
                     // place for the next show.
                     view.TranslationY = 0;
-                    return await Task.FromResult(true);
+                    return true;
                 case AnimationType.FadeInDown:
                     view.TranslationY = -50;
                     await view.FadeTo(1, 250, null);
                     await view.TranslateTo(0, 0, 250, Easing.CubicOut);
-                    return await Task.FromResult(true);
+                    return true;
                 case AnimationType.FadeOutDown:
                     await view.FadeTo(0, 250, null);
                     await view.TranslateTo(0, 50, 250, Easing.CubicIn);
                     view.TranslationY = 0;
-                    return await Task.FromResult(true);
+                    return true;
                 case AnimationType.BounceScale:
                     await view.ScaleTo(1.05, 50, Easing.CubicOut);
                     await view.ScaleTo(1, 50, Easing.CubicIn);
-                    return await Task.FromResult(true);
+                    return true;
                 case AnimationType.Spin:
                     // Spin keeps running while animationRepeatCondition stays true; set it false
                     // from elsewhere to end the loop after the current turn.
@@ -76,9 +76,9 @@ namespace QualaRex.Functions
                         await view.RotateTo(360, 2000, Easing.SinInOut);
                         }
 
-                    return await Task.FromResult(true);
+                    return true;
                 default:
-                    return await Task.FromResult(false);
+                    return false;
                 }
             }
 
@@ -248,8 +248,6 @@ namespace QualaRex.Functions
             }
         public static String TitleCase(String text)
             {
-            String currentLanguage = GetCurrentLanguage();
-            String currentRegion = GetCurrentRegion();
             // Only the first word is kept. "john smith" becomes "John".
             string word = new string((text.TakeWhile(c => c != ' ')).ToArray());
             TextInfo textInfo = GetCurrentCultureInfo().TextInfo;
@@ -363,8 +361,6 @@ namespace QualaRex.Functions
                     using var httpClient = new HttpClient();
                     httpClient.DefaultRequestHeaders.Add("APIKey", "YOUR_API_KEY");
                     httpClient.Timeout = TimeSpan.FromSeconds(10);
-                    HttpResponseMessage httpResponse = new HttpResponseMessage();
-                    httpResponse.StatusCode = HttpStatusCode.NoContent;
                     try
                         {
                         // This replaces the local object, so the Result now comes from the server
@@ -453,11 +449,9 @@ namespace QualaRex.Functions
 
                 var jsonObject = Newtonsoft.Json.JsonConvert.SerializeObject(employeeAttendanceValidationDetails);
                 var content = new StringContent(jsonObject, System.Text.Encoding.UTF8, "application/json");
-                HttpResponseMessage httpResponse = new HttpResponseMessage();
-                httpResponse.StatusCode = HttpStatusCode.NoContent;
                 try
                     {
-                    httpResponse = await httpClient.PostAsync(URI, content);
+                    HttpResponseMessage httpResponse = await httpClient.PostAsync(URI, content);
                     httpResponse.EnsureSuccessStatusCode();
                     }
                 catch
@@ -530,8 +524,8 @@ namespace QualaRex.Functions
                 //create a 12% version of the image
                 nfloat width = originalImage.Size.Width;
                 nfloat height = originalImage.Size.Height;
-                double resizedWidth = (double)width * (double)0.12;
-                double resizedHeight = (double)height * (double)0.12;
+                double resizedWidth = (double)width * 0.12;
+                double resizedHeight = (double)height * 0.12;
                 using (var context = new CoreGraphics.CGBitmapContext(IntPtr.Zero,
                     (int)resizedWidth, (int)resizedHeight, 8, 4 * (int)resizedWidth,
                     CoreGraphics.CGColorSpace.CreateDeviceRGB(),
@@ -576,8 +570,8 @@ namespace QualaRex.Functions
                 using Android.Graphics.Bitmap originalImage = Android.Graphics.BitmapFactory.DecodeByteArray(imageData, 0, imageData.Length);
                 int width = originalImage.Width;
                 int height = originalImage.Height;
-                double resizedWidth = (double)width * (double)0.1;
-                double resizedHeight = (double)height * (double)0.1;
+                double resizedWidth = width * 0.1;
+                double resizedHeight = height * 0.1;
                 using Android.Graphics.Bitmap resizedImage = Android.Graphics.Bitmap.CreateScaledBitmap(originalImage, (int)resizedWidth, (int)resizedHeight, false);
                 using (MemoryStream ms = new MemoryStream())
                     {

@@ -53,8 +53,7 @@ namespace QualaRex.Services
             };
             // GetFromJsonAsync throws on a non-success status or a body that is not a JSON list,
             // and nothing here catches it.
-            var result = client.GetFromJsonAsync<List<Item>>(ApiBuilder.ToString());
-            List<Item> serverList = await result;
+            List<Item> serverList = await client.GetFromJsonAsync<List<Item>>(ApiBuilder.ToString());
             // Each item from the service replaces the local one with its Id, so GetItemAsync finds it.
             foreach (var item in serverList)
                 await UpdateItemAsync(item);

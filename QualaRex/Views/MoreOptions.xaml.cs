@@ -59,11 +59,9 @@ namespace QualaRex.Views
            // stop it.
            General.animationRepeatCondition = true;
            General.AnimateAsync(QRCodeSpinner, AnimationType.Spin);
-           EmployeeAttendanceValidationDetails result = new EmployeeAttendanceValidationDetails();
            // The code field, check button and hint are hidden first, so the code cannot be
            // resubmitted while this call is pending.
-           var processURN = await General.ProcessEmployeeURN(URNField.Text);
-           result = processURN;
+           EmployeeAttendanceValidationDetails result = await General.ProcessEmployeeURN(URNField.Text);
            Device.BeginInvokeOnMainThread(async () => {
                 URNField.IsVisible = true;
                 ButtonCheckCode.IsVisible = true;

@@ -32,9 +32,7 @@ namespace QualaRex.Views
             // end the loop.
             Functions.General.animationRepeatCondition = true;
             General.AnimateAsync(QRCodeSpinner, AnimationType.Spin);
-            EmployeeAttendanceValidationDetails employeeQR = new EmployeeAttendanceValidationDetails();
-            EmployeeAttendanceValidationDetails employeeAttendanceValidationDetails = await General.ProcessEmployeeURN(General.QRCodeDecoder(e));
-            employeeQR = employeeAttendanceValidationDetails;
+            EmployeeAttendanceValidationDetails employeeQR = await General.ProcessEmployeeURN(General.QRCodeDecoder(e));
             // Both paths push a page, so the reset and navigation run on the main thread.
             Device.BeginInvokeOnMainThread(async () =>
             {
