@@ -8,7 +8,7 @@ namespace QualaRex.Functions {
         /// This URN is exempt from the branch distance check.
         /// </summary>
         public static string demoEmployeeURN = "38E6127";
-        public static int defaultCurrentCheckInOrCheckOut = 0;
+        public static int defaultCurrentCheckInOrCheckOut = (int)CheckInOrOut.CheckIn;
         /// <summary>
         /// "CI" marks a check-in and "CO" a check-out; each is sent as the AttendanceType.
         /// </summary>

@@ -34,8 +34,8 @@ namespace QualaRex.Views
                     break;
                 case URNValidationResult.LocatedAndValid:
                     string checkInOrCheckOut = AppResources.CheckIn;
-                    // Only a value of 1 shows check-out; any other value shows check-in.
-                    if (GlobalVariables.currentCheckInOrCheckOut == 1)
+                    // Only CheckOut shows check-out; any other value shows check-in.
+                    if (GlobalVariables.currentCheckInOrCheckOut == (int)GlobalVariables.CheckInOrOut.CheckOut)
                     {
                         checkInOrCheckOut = AppResources.CheckOut;
                     }
