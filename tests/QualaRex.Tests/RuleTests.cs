@@ -13,7 +13,7 @@ using Xunit;
 
 namespace QualaRex.Tests
 {
-    // The rules the jobs rest on: validation, warnings, confirmation, text and logging.
+    // The rules the app's work rests on: validation, warnings, confirmation, text and logging.
     public class RuleTests : AppTest
     {
         public RuleTests(AppFixture app) : base(app)

@@ -13,10 +13,10 @@ using Xunit;
 
 namespace QualaRex.Tests
 {
-    // One test a job of the app, driven through the phone as a user would.
-    public class JobTests : AppTest
+    // Each thing a user does with the app, driven through the phone as a user would.
+    public class PhoneTests : AppTest
     {
-        public JobTests(AppFixture app) : base(app)
+        public PhoneTests(AppFixture app) : base(app)
         {
         }
 
