@@ -13,7 +13,6 @@ using System.Net.Http;
 using QualaRex.Resx;
 using System.Net.Http.Json;
 using System.Text;
-using System.Net;
 using GoogleVisionBarCodeScanner;
 
 namespace QualaRex.Functions
